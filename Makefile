@@ -1,4 +1,4 @@
-SOURCES = $(wildcard 001_KryptonInstaller/src/*.cs) $(wildcard 002_KryptonInstaller/src/*.cs)
+SOURCES = $(wildcard KryptonInstaller/*.cs)
 
 all: bin/KryptonInstaller.dll bin/InstallUtil.exe
 
